@@ -168,20 +168,20 @@ namespace KNmSubccBD
  
         public object AS_DataRequest(string ProviderName, object Data)
         {
-            object[] p;
-            // Any value other than DBNull is cast to object[], so a scalar throws
-            // InvalidCastException. That exception is reported through the generic catch.
-            if (!(Data is DBNull))
-            {
-                p = (object[])Data;
-            }
-            else
-            {
-                p = new object[1];
-                p[0] = "";
-            }
+            object[] p = null;
             try
             {
+                // Any value other than DBNull is cast to object[], so a scalar throws
+                // InvalidCastException. That exception is reported through the generic catch.
+                if (!(Data is DBNull))
+                {
+                    p = (object[])Data;
+                }
+                else
+                {
+                    p = new object[1];
+                    p[0] = "";
+                }
                 return com.AS_DataRequest(ProviderName, p);
             }
             catch (System.ServiceModel.FaultException ep)
