@@ -37,6 +37,20 @@ namespace KNmSubccBD.Tests
             host = AppServerStandIn.Open(port, "KNmSubcc");
         }
 
+        public object Apply(string provider, byte[] packet)
+        {
+            int errorCount;
+            object ownerData = null;
+            return Client.AS_ApplyUpdates(provider, packet, -1, out errorCount, ref ownerData);
+        }
+
+        public object GetRecords(string provider, string commandText, ref object prms)
+        {
+            int recsOut;
+            object ownerData = null;
+            return Client.AS_GetRecords(provider, -1, out recsOut, 0, commandText, ref prms, ref ownerData);
+        }
+
         public void Dispose()
         {
             host.Abort();

@@ -13,13 +13,6 @@ namespace KNmSubccBD.Tests
         private static readonly byte[] Packet = Encoding.UTF8.GetBytes("packet");
         private static string Unique() { return Guid.NewGuid().ToString("N"); }
 
-        private static void Apply(Connection c, string provider)
-        {
-            int errorCount;
-            object ownerData = null;
-            c.Client.AS_ApplyUpdates(provider, Packet, -1, out errorCount, ref ownerData);
-        }
-
         [Fact]
         public void ProgramLogin_ConnectsAndLogsIn()
         {
@@ -52,7 +45,7 @@ namespace KNmSubccBD.Tests
             using (Connection c = new Connection())
             {
                 string provider = Unique();
-                Apply(c, provider);
+                c.Apply(provider, Packet);
                 int recsOut;
                 object prms = new object[] { "a" }, ownerData = null;
                 Assert.Equal(Packet, c.Client.AS_GetRecords(provider, -1, out recsOut, 0, "select", ref prms, ref ownerData));
@@ -76,7 +69,7 @@ namespace KNmSubccBD.Tests
             using (Connection c = new Connection())
             {
                 string provider = Unique();
-                Apply(c, provider);
+                c.Apply(provider, Packet);
                 Assert.Contains(provider, ((string)c.Client.AS_GetProviderNames()).Split(','));
             }
         }
@@ -87,7 +80,7 @@ namespace KNmSubccBD.Tests
             using (Connection c = new Connection())
             {
                 string provider = Unique();
-                Apply(c, provider);
+                c.Apply(provider, Packet);
                 object ownerData = null;
                 Assert.Equal(Packet, c.Client.AS_GetParams(provider, ref ownerData));
                 Assert.Equal(provider, ownerData);

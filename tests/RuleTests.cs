@@ -11,32 +11,18 @@ namespace KNmSubccBD.Tests
     {
         private const string Inactividad = "El tiempo de inactividad ha sido superado";
 
-        private static object Apply(KNmSubcc client, string provider, byte[] packet)
-        {
-            int errorCount;
-            object ownerData = null;
-            return client.AS_ApplyUpdates(provider, packet, -1, out errorCount, ref ownerData);
-        }
-
-        private static object GetRecords(KNmSubcc client, string provider, string commandText, ref object prms)
-        {
-            int recsOut;
-            object ownerData = null;
-            return client.AS_GetRecords(provider, -1, out recsOut, 0, commandText, ref prms, ref ownerData);
-        }
-
         [Fact]
         public void InputShaping_WrapsScalarsAndDBNullAsTheContractNeeds()
         {
             using (Connection c = new Connection())
             {
                 string provider = Guid.NewGuid().ToString("N");
-                Apply(c.Client, provider, new byte[] { 1 });
+                c.Apply(provider, new byte[] { 1 });
                 object prms = DBNull.Value;
-                GetRecords(c.Client, provider, null, ref prms);
+                c.GetRecords(provider, null, ref prms);
                 Assert.Equal(new object[] { "", new object[] { "" } }, AppServerStandIn.Received["AS_GetRecords " + provider]);
                 prms = 5;
-                GetRecords(c.Client, provider, "select", ref prms);
+                c.GetRecords(provider, "select", ref prms);
                 Assert.Equal(new object[] { "select", new object[] { 5 } }, AppServerStandIn.Received["AS_GetRecords " + provider]);
                 Assert.Equal("", prms);
 
@@ -53,7 +39,7 @@ namespace KNmSubccBD.Tests
             using (Connection c = new Connection())
             {
                 object prms = "";
-                COMException e = Assert.Throws<COMException>(() => GetRecords(c.Client, "nadie", "", ref prms));
+                COMException e = Assert.Throws<COMException>(() => c.GetRecords("nadie", "", ref prms));
                 Assert.Equal("Unknown provider nadie", e.Message);
 
                 object dataOut;
@@ -82,10 +68,10 @@ namespace KNmSubccBD.Tests
                 string provider = Guid.NewGuid().ToString("N");
                 byte[] packet = Encoding.UTF8.GetBytes(provider);
                 c.Drop();
-                Assert.Equal(DBNull.Value, Apply(c.Client, provider, packet));
+                Assert.Equal(DBNull.Value, c.Apply(provider, packet));
                 c.Drop();
                 object prms = "";
-                Assert.Equal(packet, GetRecords(c.Client, provider, "", ref prms));
+                Assert.Equal(packet, c.GetRecords(provider, "", ref prms));
                 c.Drop();
                 object dataOut;
                 string error;
@@ -104,7 +90,7 @@ namespace KNmSubccBD.Tests
                 c.Client.ProgramLogin(new object[] { "" }, out dataOut, out txtError);
                 c.Drop();
                 object prms = "";
-                COMException e = Assert.Throws<COMException>(() => GetRecords(c.Client, "p", "", ref prms));
+                COMException e = Assert.Throws<COMException>(() => c.GetRecords("p", "", ref prms));
                 Assert.Equal("No user was given", e.Message);
             }
         }
