@@ -337,7 +337,11 @@ namespace KNmSubccBD
             g_valueA = valueA;
             g_valueB = valueB;
 
-            // Any earlier channel is dropped without being closed.
+            // Any earlier channel is aborted before it is replaced, which releases its connection.
+            if (com != null)
+            {
+                ((IClientChannel)com).Abort();
+            }
             com = new ServiceWrapper<IKNmSubccWCF>(valueA, valueB).Channel;
         }
 
@@ -364,17 +368,17 @@ namespace KNmSubccBD
             }
             catch (CommunicationException ep)
             {
-                // A connection fault or timeout during login returns 0 with the message in
-                // p_txtError, not an exception. InicializaServer does not treat 0 as failure.
+                // A connection fault or timeout during login returns 1, a failed login, with the
+                // message in p_txtError, not an exception. InicializaServer raises it.
                 p_data_out = 0;
                 p_txtError = ep.Message;
-                return 0;
+                return 1;
             }
             catch (TimeoutException ep)
             {
                 p_data_out = 0;
                 p_txtError = ep.Message;
-                return 0;
+                return 1;
             }
             catch (Exception e)
             {

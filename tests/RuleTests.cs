@@ -120,7 +120,7 @@ namespace KNmSubccBD.Tests
                 c.Drop();
                 object dataOut;
                 string txtError;
-                Assert.Equal(0, c.Client.ProgramLogin(new object[] { "ana" }, out dataOut, out txtError));
+                Assert.Equal(1, c.Client.ProgramLogin(new object[] { "ana" }, out dataOut, out txtError));
                 Assert.NotEmpty(txtError);
             }
         }
