@@ -11,7 +11,7 @@ namespace KNmSubccBD
     [Guid("95807B55-44B7-449E-B535-BF65DB5C7B76")]
 	public interface IAppServerBridge
 	{
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string address, string serviceName);
 		int ProgramLogin( object p_data_in, out object p_data_out, out string p_txtError);
         int Generic(object pDataIN, out object pDataOUT);
         DateTime BuscarFechaServidor();

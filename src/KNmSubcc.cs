@@ -36,8 +36,8 @@ namespace KNmSubccBD
         /// Kept from the last Set_Appserver so InicializaServer can build a new channel to the same
         /// place.
         /// </summary>
-        private string g_valueA;
-        private string g_valueB;
+        private string g_address;
+        private string g_serviceName;
         /// <summary>
         /// Appended after the exception type name when a timeout or connection fault is not
         /// retried.
@@ -319,7 +319,7 @@ namespace KNmSubccBD
         /// </summary>
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_address, g_serviceName);
             // ProgramLogin also overwrites g_data_in with the same value and g_data_out with the
             // new output.
             if (this.ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
@@ -332,17 +332,17 @@ namespace KNmSubccBD
         //	METODOS HEREDADOS (IAppServerBridge)
         //-----------------------------------------
 
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string address, string serviceName)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_address = address;
+            g_serviceName = serviceName;
 
             // Any earlier channel is aborted before it is replaced, which releases its connection.
             if (com != null)
             {
                 ((IClientChannel)com).Abort();
             }
-            com = new ServiceWrapper<IKNmSubccWCF>(valueA, valueB).Channel;
+            com = new ServiceWrapper<IKNmSubccWCF>(address, serviceName).Channel;
         }
 
         private void OnChannelFaulted(object sender, EventArgs e)

@@ -3,18 +3,18 @@ using System.ServiceModel;
 namespace KactusDiscovery
 {
     /// <summary>
-    /// Opens a WCF client channel for contract T to the application server: valueA is the server's
-    /// address (host:port), valueB the service's name there. net.tcp carries the session that the
-    /// contract requires.
+    /// Opens a WCF client channel for contract T to the application server: address is the server's
+    /// host:port, serviceName the service's name there. net.tcp carries the session that the contract
+    /// requires.
     /// </summary>
     public class ServiceWrapper<T>
     {
         public T Channel { get; private set; }
 
-        public ServiceWrapper(string valueA, string valueB)
+        public ServiceWrapper(string address, string serviceName)
         {
             ChannelFactory<T> factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None),
-                new EndpointAddress("net.tcp://" + valueA + "/" + valueB));
+                new EndpointAddress("net.tcp://" + address + "/" + serviceName));
             Channel = factory.CreateChannel();
         }
     }
