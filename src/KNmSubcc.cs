@@ -42,7 +42,7 @@ namespace KNmSubccBD
         /// Appended after the exception type name when a timeout or connection fault is not
         /// retried.
         /// </summary>
-        private String Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
+        private String InactivityMessage = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
         #region IAppServer Members
 
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount,
@@ -196,7 +196,7 @@ namespace KNmSubccBD
             catch (TimeoutException ep)
             {
                 // Unlike a connection fault, a timeout here is not retried.
-                throw new COMException(ep.GetType().FullName + Message);
+                throw new COMException(ep.GetType().FullName + InactivityMessage);
             }
             catch (Exception ex)
             {
@@ -221,7 +221,7 @@ namespace KNmSubccBD
             }
             catch (TimeoutException ep)
             {
-                throw new COMException(ep.GetType().FullName + Message);
+                throw new COMException(ep.GetType().FullName + InactivityMessage);
             }
             catch (Exception ex)
             {
@@ -246,7 +246,7 @@ namespace KNmSubccBD
             }
             catch (TimeoutException ep)
             {
-                throw new COMException(ep.GetType().FullName + Message);
+                throw new COMException(ep.GetType().FullName + InactivityMessage);
             }
             catch (Exception ex)
             {
@@ -271,7 +271,7 @@ namespace KNmSubccBD
             }
             catch (TimeoutException ep)
             {
-                throw new COMException(ep.GetType().FullName + Message);
+                throw new COMException(ep.GetType().FullName + InactivityMessage);
             }
             catch (Exception ex)
             {
@@ -296,7 +296,7 @@ namespace KNmSubccBD
             }
             catch (TimeoutException ep)
             {
-                throw new COMException(ep.GetType().FullName + Message);
+                throw new COMException(ep.GetType().FullName + InactivityMessage);
             }
             catch (Exception ex)
             {
@@ -414,11 +414,11 @@ namespace KNmSubccBD
             }
             catch (CommunicationException ep)
             {
-                throw new COMException(ep.GetType().FullName + Message);
+                throw new COMException(ep.GetType().FullName + InactivityMessage);
             }
             catch (TimeoutException ep)
             {
-                throw new COMException(ep.GetType().FullName + Message);
+                throw new COMException(ep.GetType().FullName + InactivityMessage);
             }
             catch (Exception ep)
             {
@@ -438,11 +438,11 @@ namespace KNmSubccBD
             }
             catch (CommunicationException ep)
             {
-                throw new COMException(ep.GetType().FullName + "  " + Message);
+                throw new COMException(ep.GetType().FullName + "  " + InactivityMessage);
             }
             catch (TimeoutException ep)
             {
-                throw new COMException(ep.GetType().FullName + "  " + Message);
+                throw new COMException(ep.GetType().FullName + "  " + InactivityMessage);
             }
             catch (Exception ex)
             {
@@ -462,11 +462,11 @@ namespace KNmSubccBD
             }
             catch (CommunicationException ep)
             {
-                throw new COMException(ep.GetType().FullName + "  " + Message);
+                throw new COMException(ep.GetType().FullName + "  " + InactivityMessage);
             }
             catch (TimeoutException ep)
             {
-                throw new COMException(ep.GetType().FullName + "  " + Message);
+                throw new COMException(ep.GetType().FullName + "  " + InactivityMessage);
             }
             catch (Exception ex)
             {
@@ -489,11 +489,11 @@ namespace KNmSubccBD
             }
             catch (CommunicationException ep)
             {
-                throw new COMException(ep.GetType().FullName + "  " + Message);
+                throw new COMException(ep.GetType().FullName + "  " + InactivityMessage);
             }
             catch (TimeoutException ep)
             {
-                throw new COMException(ep.GetType().FullName + "  " + Message);
+                throw new COMException(ep.GetType().FullName + "  " + InactivityMessage);
             }
             catch (Exception ex)
             {
@@ -513,11 +513,11 @@ namespace KNmSubccBD
             }
             catch (CommunicationException ep)
             {
-                throw new COMException(ep.GetType().FullName + "  " + Message);
+                throw new COMException(ep.GetType().FullName + "  " + InactivityMessage);
             }
             catch (TimeoutException ep)
             {
-                throw new COMException(ep.GetType().FullName + "  " + Message);
+                throw new COMException(ep.GetType().FullName + "  " + InactivityMessage);
             }
             catch (Exception ex)
             {
@@ -537,11 +537,11 @@ namespace KNmSubccBD
             }
             catch (CommunicationException ep)
             {
-                throw new COMException(ep.GetType().FullName + "  " + Message);
+                throw new COMException(ep.GetType().FullName + "  " + InactivityMessage);
             }
             catch (TimeoutException ep)
             {
-                throw new COMException(ep.GetType().FullName + "  " + Message);
+                throw new COMException(ep.GetType().FullName + "  " + InactivityMessage);
             }
             catch (Exception ex)
             {
