@@ -122,7 +122,7 @@ namespace KNmSubccBD
             }
 
             object[] p;
-            if (Params is object[] && !(Params is DBNull))
+            if (Params is object[])
             {
                 p = (object[])Params;
             }
@@ -356,9 +356,8 @@ namespace KNmSubccBD
                 // Stored before the cast, so even input that fails the cast replaces the data used
                 // for later re-logins.
                 g_data_in = p_data_in;
-                object[] _data_in = (object[])p_data_in;
                 object[] _data_out;
-                int i = com.ProgramLogin(_data_in, out _data_out, out p_txtError);
+                int i = com.ProgramLogin((object[])p_data_in, out _data_out, out p_txtError);
                 p_data_out = _data_out;
                 return i;
             }
@@ -478,9 +477,8 @@ namespace KNmSubccBD
         {
             try
             {
-                object[] _pArrPrograma = (object[])pArrPrograma;
                 object[] _pDataOUT;
-                com.BuscarPathProgramaArreglo(_pArrPrograma, pStParams, pStTipUsua, pStCodUsua, out _pDataOUT);
+                com.BuscarPathProgramaArreglo((object[])pArrPrograma, pStParams, pStTipUsua, pStCodUsua, out _pDataOUT);
                 pDataOUT = _pDataOUT;
             }
             catch (System.ServiceModel.FaultException ep)
