@@ -7,7 +7,7 @@ using Xunit;
 
 namespace KNmSubccBD.Tests
 {
-    /// <summary>One test a job: each call goes through KNmSubcc to the stand-in server and back.</summary>
+    /// <summary>One test for each call: it goes through KNmSubcc to the stand-in server and back.</summary>
     public class JobTests
     {
         private static readonly byte[] Packet = Encoding.UTF8.GetBytes("packet");
